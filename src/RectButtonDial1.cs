@@ -1,0 +1,168 @@
+using System;
+using System.ComponentModel;
+using System.Windows.Forms;
+using System.Resources;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using Debug = System.Diagnostics.Debug;
+
+namespace ipptext
+{
+	/// <summary>
+	/// Rectangular dial button drawn from image assets.
+	/// </summary>
+	public class RectButtonDial1 : IBaseControl
+	{
+        #region Private Members
+
+        private System.ComponentModel.Container components = null;
+
+        #endregion
+
+        #region UI objects
+
+        /// <summary>
+        /// Static, so every RectButtonDial1 shares this pair. The draw methods index them as 0 and
+        /// 1, which must stay in step with EImageIndices.
+        /// </summary>
+        private static Image[] mImages = new Image[2];	// Static image assets
+        private enum EImageIndices
+        {
+            IMAGE_NORMAL_INACTIVE = 0,
+            IMAGE_DOWN_INACTIVE
+        };
+
+        #endregion
+
+        #region Public Methods
+
+        /// <summary>
+        /// Constructor for the button
+        /// </summary>
+        public RectButtonDial1() : base()
+        {
+            // This call is required by the Windows.Forms Designer.
+            InitializeComponent();
+
+            // Perform our custom initialization
+            CustomInitialize();
+        }
+
+        #endregion
+
+        #region Protected Methods
+
+        /// <summary>
+        /// Clean up any resources being used.
+        /// </summary>
+        protected override void Dispose( bool disposing )
+        {
+            // Images are released only when disposing is true, never from a finalizer.
+            if( disposing )
+            {
+                if(components != null)
+                {
+                    components.Dispose();
+                }
+                
+                // Get rid of the images..
+                if(mImages != null)
+                {
+                    for(int x=0; x<mImages.Length; x++)
+                    {
+                        if(mImages[x] != null)
+                        {
+                            mImages[x].Dispose();
+                            // Clearing the slot stops a repeat Dispose from disposing the same
+                            // image twice.
+                            mImages[x] = null;
+                        }
+                    }
+                }
+            }
+            base.Dispose( disposing );
+        }
+
+        /// <summary>
+        /// Required method for Designer support - do not modify
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+        }
+
+        /// <summary>
+        /// Performs custom initialization after the construction process has completed.
+        /// </summary>
+        private void CustomInitialize()
+        {
+            // Load the off-screen assets.  Only the up and down images are required for
+            // these kinds of controls
+            LoadBitmap("ipptext.ipptimg","but_dial1u.png",ref mImages[(int)EImageIndices.IMAGE_NORMAL_INACTIVE],true);
+            LoadBitmap("ipptext.ipptimg","but_dial1d.png",ref mImages[(int)EImageIndices.IMAGE_DOWN_INACTIVE],false);
+
+            // Create a rectangular region for this control, based on the size of the image
+            System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
+            // This reads mControlWidth and mControlHeight after the loads above, so it must stay
+            // below them. The Region then limits painting and mouse hits to that rectangle.
+            path.AddRectangle(new Rectangle(0,0,mControlWidth,mControlHeight));
+            Region = new Region(path);
+        }
+
+        #endregion
+
+        #region Overrides
+
+        /// <summary>
+        /// Draws the control based on the current button state. 
+        /// </summary>
+        /// <param name="eArgs"></param>
+        /// <returns></returns>
+        public override bool OnDrawUnfocused(PaintEventArgs eArgs)
+        {
+            // Draw the relevant image based on the current state of the control
+            TextureBrush brush = null;
+            // Index 0 is IMAGE_NORMAL_INACTIVE. The brush uses the part of the image inside
+            // ClientRectangle.
+            brush = new TextureBrush(mImages[0],ClientRectangle);
+            eArgs.Graphics.SetClip(eArgs.ClipRectangle,CombineMode.Replace);
+            // Only the invalidated rectangle is filled. The texture is anchored at the client
+            // origin, so a partial repaint lines up with what is already shown.
+            eArgs.Graphics.FillRectangle(brush,eArgs.ClipRectangle);                    
+            brush.Dispose();
+            
+            return true;
+        }
+
+        /// <summary>
+        /// Doesn't support a focused state. 
+        /// </summary>
+        /// <param name="eArgs"></param>
+        /// <returns></returns>
+        public override bool OnDrawFocused(PaintEventArgs eArgs)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Draw the 'pressed' state of this control
+        /// </summary>
+        /// <param name="eArgs"></param>
+        /// <returns></returns>
+        public override bool OnDrawPressed(PaintEventArgs eArgs)
+        {
+            // Draw the relevant image based on the current state of the control
+            TextureBrush brush = null;
+            // Index 1 is IMAGE_DOWN_INACTIVE. The rest matches the unfocused drawing.
+            brush = new TextureBrush(mImages[1],ClientRectangle);
+            eArgs.Graphics.SetClip(eArgs.ClipRectangle,CombineMode.Replace);
+            eArgs.Graphics.FillRectangle(brush,eArgs.ClipRectangle);                    
+            brush.Dispose();
+            
+            return true;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,151 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+
+/////////////////////////////////////////////////
+
+namespace ipptext
+{
+	/////////////////////////////////////////////////
+	/// <summary>
+	/// Summary description for RoundButtonMini.
+	/// </summary>
+	public class RoundButtonMini : ipptext.IBaseControl
+	{
+
+		/////////////////////////////////////////
+		// VARIABLES
+		/////////////////////////////////////////
+
+		// Required designer variable
+		private System.ComponentModel.Container components = null;
+
+		/////////////////////////////////////////
+		// image resources        
+		/////////////////////////////////////////
+
+		private static System.Drawing.Image[] mImages = new Image[2];
+
+		/// <summary>
+		/// Each member indexes mImages, so the member count must match its length of 2.
+		/// </summary>
+		private enum EImageIndices
+		{
+			IMAGE_NORMAL_INACTIVE = 0,
+			IMAGE_DOWN_INACTIVE
+		};
+
+
+		/////////////////////////////////////////
+		// Construction
+		/////////////////////////////////////////
+
+		public RoundButtonMini()
+		{
+			// Required designer support
+			InitializeComponent();
+
+			CustomInitialize();
+		}
+
+		//////////////////////////////////////
+		// Component clean up code.
+		//////////////////////////////////////
+		protected override void Dispose(bool disposing)
+		{
+			// Images and container are released only when disposing is true. Null slots are
+			// skipped.
+			if(disposing)
+			{
+				if(components != null)
+				{
+					components.Dispose();
+				}
+
+				if(mImages != null)
+				{
+					for(int i=0;i<mImages.Length;i++)
+					{
+						if(mImages[i] != null)
+						{
+							mImages[i].Dispose();
+						}
+					}
+				}
+			}
+
+			base.Dispose(disposing);
+		}
+
+		//////////////////////////////////////
+		// Container init code.
+		//////////////////////////////////////
+		private void InitializeComponent()
+		{
+			this.components = new System.ComponentModel.Container();
+		}
+
+		//////////////////////////////////////
+		// Custom init code.
+		//////////////////////////////////////
+		private void CustomInitialize()
+		{
+			LoadBitmap("ipptext.ipptimg", "round_mini_up.png", ref mImages[(int)EImageIndices.IMAGE_NORMAL_INACTIVE], true);
+			LoadBitmap("ipptext.ipptimg", "round_mini_down.png", ref mImages[(int)EImageIndices.IMAGE_DOWN_INACTIVE], false);
+
+			System.Drawing.Image img = null;
+
+			LoadBitmap("ipptext.ipptimg", "round_mini_mask.png",ref img, true);
+
+			// new Bitmap makes a copy of img, and that copy must exist before img is disposed
+			// below. The mask and Magenta go to CreateRegion to shape the control.
+			this.Region = CreateRegion(new System.Drawing.Bitmap(img), System.Drawing.Color.Magenta);
+
+			img.Dispose();
+		}
+
+		/////////////////////////////////////////
+		// Paints the control in its normal
+		// state.
+		/////////////////////////////////////////
+		public override bool OnDrawUnfocused(System.Windows.Forms.PaintEventArgs eArgs)
+		{
+			System.Drawing.TextureBrush brush = null;
+
+			brush = new TextureBrush(mImages[(int)EImageIndices.IMAGE_NORMAL_INACTIVE],this.ClientRectangle);
+
+			// Replace drops any clip already on the Graphics. The brush is anchored at the origin,
+			// so a repaint of (10,5,20,8) shows image pixels 10 to 29 across and 5 to 12 down, as
+			// a full paint would.
+			eArgs.Graphics.SetClip(eArgs.ClipRectangle,CombineMode.Replace);
+			eArgs.Graphics.FillRectangle(brush,eArgs.ClipRectangle);
+
+			brush.Dispose();
+
+			return true;
+		}
+
+		public override bool OnDrawFocused(System.Windows.Forms.PaintEventArgs eArgs)
+		{
+			return false;
+		}
+
+		public override bool OnDrawPressed(System.Windows.Forms.PaintEventArgs eArgs)
+		{
+			System.Drawing.TextureBrush brush = null;
+
+			brush = new TextureBrush(mImages[(int)EImageIndices.IMAGE_DOWN_INACTIVE],this.ClientRectangle);
+
+			eArgs.Graphics.SetClip(eArgs.ClipRectangle,CombineMode.Replace);
+			eArgs.Graphics.FillRectangle(brush,eArgs.ClipRectangle);
+
+			brush.Dispose();
+
+			return true;
+		}
+
+	} //class
+	/////////////////////////////////////////////////
+}//namespace
+/////////////////////////////////////////////////

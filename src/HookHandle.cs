@@ -58,6 +58,7 @@ namespace ipptext
 				for(int	i = 0;i < mImages.Length;++i){
 					if(mImages[i] != null){
 						mImages[i].Dispose();
+						mImages[i] = null;
 					}
 				}
 			}
@@ -66,6 +67,7 @@ namespace ipptext
 				for(int	i = 0;i < mRegions.Length;++i){
 					if(mRegions[i] != null){
 						mRegions[i].Dispose();
+						mRegions[i] = null;
 					}
 				}
 			}

@@ -135,8 +135,7 @@ namespace ipptext
 				return this.mLedState;
 			}
 			set{
-				this.mBlinkTimer.Stop();
-				mLedState = value;
+				StopBlink(value);
 			}
 		}
 

@@ -824,8 +824,8 @@ namespace ipptext
             //============================================================================
             
             int iRow = iy;
-            int lenPreview = ilen;
-            int ixTo = ilen;
+            int lenPreview = 0;
+            int ixTo = ix + ilen;
             // When ilen runs past the row end, clearing continues at column 0 of the following
             // rows. Example: ix = 20, ilen = 30 clears columns 20..23, then a full row of 24, then
             // columns 0..1 of the third row. Returns true once the starting row held content, even
@@ -838,19 +838,11 @@ namespace ipptext
                 lenPreview = ilen - lenEol;
             }
             
-            while (lenPreview != 0)
+            do
             {
                 if (iRow != iy) // second row and so on
                 {
                     ix = 0; // reset column printing pointer
-                }
-
-                //============================================================================
-                
-                if (ixTo != mScreenXLimit)
-                {
-                    // A pass that ends before column 24 is the last one.
-                    lenPreview = 0; // last row to clean
                 }
 
                 for (int ixNow = ix; ixNow < ixTo; ixNow++)
@@ -876,8 +868,10 @@ namespace ipptext
                 else
                 {
                     ixTo = lenPreview;
+                    lenPreview = 0; // last row to clean
                 }
             }
+            while (ixTo != 0);
 
             //============================================================================
 

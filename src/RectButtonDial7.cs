@@ -40,6 +40,7 @@ namespace ipptext
 						if( mImages[i] != null )
 						{
 							mImages[i].Dispose();
+							mImages[i] = null;
 						}
 					}
 				}

@@ -41,6 +41,7 @@ namespace ipptext
 						if( mImages[i] != null )
 						{
 							mImages[i].Dispose();
+							mImages[i] = null;
 						}
 					}
 				}

@@ -70,6 +70,7 @@ namespace ipptext
 						if(mImages[i] != null)
 						{
 							mImages[i].Dispose();
+							mImages[i] = null;
 						}
 					}
 				}

@@ -50,6 +50,12 @@ namespace ipptext.Tests
 				Assert.Equal("1", Part(tag, "labelID").Text);
 				Assert.Equal("Recepti...", name.Text);
 				Assert.Equal("Reception", Tip(tag));
+				tag.Columnize = LineKeyTag.EDisplayAlignment.ALIGN_RIGHT;
+				Assert.Equal(58, Part(tag, "labelID").Left);
+				Assert.Equal(ContentAlignment.MiddleRight, name.TextAlign);
+				tag.Columnize = LineKeyTag.EDisplayAlignment.ALIGN_LEFT;
+				Assert.Equal(0, Part(tag, "labelID").Left);
+				Assert.Equal(ContentAlignment.MiddleLeft, name.TextAlign);
 
 				Ui.Dialog dialog = Ui.Answer("OK", "Front desk");
 				Ui.DoubleClick(name, 5, 5);

@@ -40,10 +40,8 @@ namespace Example
 			mForm.Controls.Add(second);
 
 			PingLevel ping = new PingLevel();
-			ping.Location = new Point(360, 10);
-			ping.Size = new Size(32, 16);
+			Place(ping, 360, 10, 32, 16);
 			ping.CurrentLevel = PingLevel.ELevel.LEVEL_3;
-			mForm.Controls.Add(ping);
 
 			HookHandle handle = new HookHandle();
 			Place(handle, 400, 10, 48, 128);

@@ -27,6 +27,10 @@ namespace ipptext
 		/// Only two shapes exist. The off-hook down image reuses the off-hook up region.
 		/// </summary>
 		private static Region[]	mRegions = new Region[2];
+		/// <summary>
+		/// Live handsets. The last one disposed frees mImages and mRegions.
+		/// </summary>
+		private static int		mInstanceCount = 0;
 
 		// Private members
 		private System.ComponentModel.Container components = null;
@@ -43,6 +47,7 @@ namespace ipptext
 		{
 			InitializeComponent();
 			CustomInitialize();
+			++mInstanceCount;
 		}
 
 		/// <summary>
@@ -53,7 +58,8 @@ namespace ipptext
 				components.Dispose();
 			}
 
-			if(mImages != null)
+			bool bLast = !IsDisposed && --mInstanceCount == 0;
+			if(bLast && mImages != null)
 			{
 				for(int	i = 0;i < mImages.Length;++i){
 					if(mImages[i] != null){
@@ -62,7 +68,7 @@ namespace ipptext
 					}
 				}
 			}
-			if(mRegions != null)
+			if(bLast && mRegions != null)
 			{
 				for(int	i = 0;i < mRegions.Length;++i){
 					if(mRegions[i] != null){
@@ -102,12 +108,16 @@ namespace ipptext
 			// Built only if absent, so later instances reuse the cached shape. Magenta pixels
 			// become transparent.
 			if(mRegions[(int)EImageIndices.IMAGE_ONHOOK] == null){
+				Bitmap hMask = new Bitmap(mImages[(int)EImageIndices.IMAGE_ONHOOK]);
 				mRegions[(int)EImageIndices.IMAGE_ONHOOK] =
-					IBaseControl.CreateRegion(new Bitmap(mImages[(int)EImageIndices.IMAGE_ONHOOK]), Color.Magenta);
+					IBaseControl.CreateRegion(hMask, Color.Magenta);
+				hMask.Dispose();
 			}
 			if(mRegions[(int)EImageIndices.IMAGE_OFFHOOK_UP] == null){
+				Bitmap hMask = new Bitmap(mImages[(int)EImageIndices.IMAGE_OFFHOOK_UP]);
 				mRegions[(int)EImageIndices.IMAGE_OFFHOOK_UP] =
-					IBaseControl.CreateRegion(new Bitmap(mImages[(int)EImageIndices.IMAGE_OFFHOOK_UP]), Color.Magenta);
+					IBaseControl.CreateRegion(hMask, Color.Magenta);
+				hMask.Dispose();
 			}
 
 			// Each control gets its own copy, leaving the shared static region untouched.

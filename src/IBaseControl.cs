@@ -91,6 +91,7 @@ namespace ipptext
 				{
 					components.Dispose();
 				}
+				mBlinkTimer.Dispose();
 			}
 			base.Dispose( disposing );
 		}

@@ -827,9 +827,9 @@ namespace ipptext
             int lenPreview = 0;
             int ixTo = ix + ilen;
             // When ilen runs past the row end, clearing continues at column 0 of the following
-            // rows. Example: ix = 20, ilen = 30 clears columns 20..23, then a full row of 24, then
-            // columns 0..1 of the third row. Returns true once the starting row held content, even
-            // if no cell changed.
+            // rows, up to the last row. Example: ix = 20, ilen = 30 clears columns 20..23, then a
+            // full row of 24, then columns 0..1 of the third row. Returns true once the starting
+            // row held content, even if no cell changed.
             int lenEol = mScreenXLimit - ix;
 
             if (ilen > lenEol) 
@@ -871,7 +871,7 @@ namespace ipptext
                     lenPreview = 0; // last row to clean
                 }
             }
-            while (ixTo != 0);
+            while (ixTo != 0 && iRow < mScreenYLimit);
 
             //============================================================================
 

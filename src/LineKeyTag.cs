@@ -77,6 +77,7 @@ namespace ipptext
 				{
 					components.Dispose();
 				}
+				mInputBox.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -270,6 +271,10 @@ namespace ipptext
 				editName.Text = mInputBox.InputText;
 				SwitchToDisplay (true);
 			}
+			else
+			{
+				mIsEditing = false;
+			}
 
 			//============================================================================
 			//
@@ -278,7 +283,7 @@ namespace ipptext
 			if (LabelEditing != null)
 			{
 				// After a confirmed dialog, SwitchToDisplay has already reset the flag and raised
-				// this with false. Otherwise the flag is still true and listeners receive true.
+				// this with false. Otherwise the flag was reset above, so listeners receive false.
 				LabelEditing (mIsEditing);
 			}
 		}

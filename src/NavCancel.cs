@@ -26,6 +26,7 @@ namespace ipptext
         /// which must stay in step with EImageIndices.
         /// </summary>
         private static Image[] mImages = new Image[2];	// Static image assets
+        private static int mInstanceCount = 0;	// live instances; the last one disposed frees mImages
         private enum EImageIndices
         {
             IMAGE_NORMAL_INACTIVE = 0,
@@ -46,6 +47,7 @@ namespace ipptext
 
             // Perform our custom initialization
             CustomInitialize();
+            ++mInstanceCount;
         }
 
         #endregion
@@ -66,15 +68,15 @@ namespace ipptext
                 }
                 
                 // Get rid of the images..
-                if(mImages != null)
+                if(!IsDisposed && --mInstanceCount == 0 && mImages != null)
                 {
                     for(int x=0; x<mImages.Length; x++)
                     {
                         if(mImages[x] != null)
                         {
                             mImages[x].Dispose();
-                            // Clearing the slot stops a repeat Dispose from disposing the same
-                            // image twice.
+                            // Clearing the slot lets LoadBitmap reload the image for a later
+                            // instance.
                             mImages[x] = null;
                         }
                     }
@@ -108,7 +110,9 @@ namespace ipptext
             // A Bitmap copy of the mask is passed with Magenta as the key colour. Control.Region
             // bounds both painting and mouse hits, so the button takes the mask's outline instead
             // of a rectangle.
-            Region = CreateRegion(new Bitmap(img),Color.Magenta);
+            Bitmap mask = new Bitmap(img);
+            Region = CreateRegion(mask,Color.Magenta);
+            mask.Dispose();
             // The mask only feeds the region, and the Bitmap copy does not depend on it, so it is
             // released here.
             img.Dispose();

@@ -25,6 +25,7 @@ namespace ipptext
         /// directly, so they must stay 0 to 5 and in step with the loads in CustomInitialize.
         /// </summary>
         private static Image[] mImages = new Image[6];	// Static image assets
+        private static int mInstanceCount = 0;	// live instances; the last one disposed frees mImages
         public enum ELevel
         {
             LEVEL_0,
@@ -53,6 +54,7 @@ namespace ipptext
 
             // Perform our custom initialization
             CustomInitialize();
+            ++mInstanceCount;
         }
 
         #endregion
@@ -70,7 +72,7 @@ namespace ipptext
                 }
                 
                 // Get rid of the images..
-                if(mImages != null)
+                if(!IsDisposed && --mInstanceCount == 0 && mImages != null)
                 {
                     for(int x=0; x<mImages.Length; x++)
                     {
@@ -78,7 +80,7 @@ namespace ipptext
                         {
                             mImages[x].Dispose();
                             // Nulling the slot lets LoadBitmap reload the image for a later
-                            // instance. It also stops a repeat Dispose from disposing it twice.
+                            // instance.
                             mImages[x] = null;
                         }
                     }
@@ -224,6 +226,7 @@ namespace ipptext
             // level-0 image.
             path.AddRectangle(new Rectangle(0,0,mControlWidth,mControlHeight));
             Region = new Region(path);
+            path.Dispose();
         }
 
         #endregion

@@ -20,6 +20,7 @@ namespace ipptext
 			InitializeComponent();
 
 			CustomInitialize();
+			++mInstanceCount;
 		}
 
 		/// <summary> 
@@ -33,7 +34,7 @@ namespace ipptext
 				{
 					components.Dispose();
 				}
-				if(mImages != null)
+				if(!IsDisposed && --mInstanceCount == 0 && mImages != null)
 				{
 					for( int i = 0 ; i < mImages.Length ; i++ )
 					{
@@ -64,6 +65,7 @@ namespace ipptext
 		/// length must match the number of EImageIndices values.
 		/// </summary>
 		private static Image[] mImages = new Image[2];
+		private static int mInstanceCount = 0;	// live instances; the last one disposed frees mImages
 
 		//----------------------------------------------------------------------
 		private enum EImageIndices : int
@@ -93,6 +95,7 @@ namespace ipptext
 			gpRegion.AddRectangle(new Rectangle(0,0,this.mControlWidth,this.mControlHeight));
 
 			Region = new Region(gpRegion);
+			gpRegion.Dispose();
 
 
 		}

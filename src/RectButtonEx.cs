@@ -21,6 +21,7 @@ namespace ipptext
 			InitializeComponent();
 
 			CustomInitialize();
+			++mInstanceCount;
 		}
 
 		/// <summary> 
@@ -34,7 +35,7 @@ namespace ipptext
 				{
 					components.Dispose();
 				}
-				if(mImages != null)
+				if(!IsDisposed && --mInstanceCount == 0 && mImages != null)
 				{
 					for( int i = 0 ; i < mImages.Length ; i++ )
 					{
@@ -65,6 +66,7 @@ namespace ipptext
 		/// one per EImageIndices value.
 		/// </summary>
 		private static Image[] mImages = new Image[4];
+		private static int mInstanceCount = 0;	// live instances; the last one disposed frees mImages
 
 		//----------------------------------------------------------------------
 		private enum EImageIndices : int
@@ -110,6 +112,7 @@ namespace ipptext
 			gpRegion.AddRectangle(new Rectangle(0,0,this.mControlWidth,this.mControlHeight));
 
 			Region = new Region(gpRegion);
+			gpRegion.Dispose();
 
 		}
 

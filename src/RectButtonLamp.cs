@@ -21,6 +21,7 @@ namespace ipptext
 			InitializeComponent();
 
 			CustomInitialize();
+			++mInstanceCount;
 		}
 
 		/// <summary> 
@@ -34,7 +35,7 @@ namespace ipptext
 				{
 					components.Dispose();
 				}
-				if(mImages != null)
+				if(!IsDisposed && --mInstanceCount == 0 && mImages != null)
 				{
 					for( int i = 0 ; i < mImages.Length ; i++ )
 					{
@@ -65,6 +66,7 @@ namespace ipptext
 		/// one per EImageIndices value.
 		/// </summary>
 		private static Image[] mImages = new Image[3];
+		private static int mInstanceCount = 0;	// live instances; the last one disposed frees mImages
 
 		//----------------------------------------------------------------------
 		private enum EImageIndices : int
@@ -109,7 +111,9 @@ namespace ipptext
 
 			// Magenta is passed as the key colour that CreateRegion uses to shape the lamp's
 			// outline.
-			Region = CreateRegion(new Bitmap(i), Color.Magenta);
+			Bitmap mask = new Bitmap(i);
+			Region = CreateRegion(mask, Color.Magenta);
+			mask.Dispose();
 			i.Dispose();
 
 		}

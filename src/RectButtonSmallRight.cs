@@ -26,6 +26,7 @@ namespace ipptext
 		/////////////////////////////////////////
 
 		private static System.Drawing.Image[] mImages = new Image[6];
+		private static int mInstanceCount = 0;	// live instances; the last one disposed frees mImages
 
 		/// <summary>
 		/// Each member indexes mImages, so the member count must match its length of 6. Pressed
@@ -52,6 +53,7 @@ namespace ipptext
 			InitializeComponent();
 
 			CustomInitialize();
+			++mInstanceCount;
 		}
 
 		//////////////////////////////////////
@@ -68,7 +70,7 @@ namespace ipptext
 					components.Dispose();
 				}
 
-				if(mImages != null)
+				if(!IsDisposed && --mInstanceCount == 0 && mImages != null)
 				{
 					for(int i=0;i<mImages.Length;i++)
 					{
@@ -110,6 +112,7 @@ namespace ipptext
 			System.Drawing.Drawing2D.GraphicsPath gp = new GraphicsPath();
 			gp.AddRectangle(new Rectangle(0,0,mControlWidth,mControlHeight));
 			this.Region = new Region(gp);
+			gp.Dispose();
 		}
 
 		/////////////////////////////////////////

@@ -26,6 +26,7 @@ namespace ipptext
 		/////////////////////////////////////////
 
 		private static System.Drawing.Image[] mImages = new Image[2];
+		private static int mInstanceCount = 0;	// live instances; the last one disposed frees mImages
 
 		/// <summary>
 		/// Each member indexes mImages, so the member count must match its length of 2.
@@ -47,6 +48,7 @@ namespace ipptext
 			InitializeComponent();
 
 			CustomInitialize();
+			++mInstanceCount;
 		}
 
 		//////////////////////////////////////
@@ -63,7 +65,7 @@ namespace ipptext
 					components.Dispose();
 				}
 
-				if(mImages != null)
+				if(!IsDisposed && --mInstanceCount == 0 && mImages != null)
 				{
 					for(int i=0;i<mImages.Length;i++)
 					{
@@ -101,7 +103,9 @@ namespace ipptext
 
 			// new Bitmap makes a copy of img, and that copy must exist before img is disposed
 			// below. The mask and Magenta go to CreateRegion to shape the control.
-			this.Region = CreateRegion(new System.Drawing.Bitmap(img), System.Drawing.Color.Magenta);
+			System.Drawing.Bitmap mask = new System.Drawing.Bitmap(img);
+			this.Region = CreateRegion(mask, System.Drawing.Color.Magenta);
+			mask.Dispose();
 
 			img.Dispose();
 		}

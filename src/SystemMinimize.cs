@@ -26,6 +26,7 @@ namespace ipptext
 		/////////////////////////////////////////
 
 		private static System.Drawing.Image[] mImages = new Image[3];
+		private static int mInstanceCount = 0;	// live instances; the last one disposed frees mImages
 
 		/// <summary>
 		/// Each member indexes mImages, so the member count must match its length of 3: normal,
@@ -49,6 +50,7 @@ namespace ipptext
 			InitializeComponent();
 
 			CustomInitialize();
+			++mInstanceCount;
 		}
 
 
@@ -66,7 +68,7 @@ namespace ipptext
 					components.Dispose();
 				}
 
-				if(mImages != null)
+				if(!IsDisposed && --mInstanceCount == 0 && mImages != null)
 				{
 					for(int i=0;i<mImages.Length;i++)
 					{
@@ -106,6 +108,7 @@ namespace ipptext
 			System.Drawing.Drawing2D.GraphicsPath gp = new GraphicsPath();
 			gp.AddRectangle(new Rectangle(0,0,mControlWidth,mControlHeight));
 			this.Region = new Region(gp);
+			gp.Dispose();
 		}
 		
 		/////////////////////////////////////////

@@ -199,7 +199,16 @@ namespace ipptext.Tests
 		[Theory]
 		[InlineData(typeof(HookHandle))]
 		[InlineData(typeof(PingLevel))]
+		[InlineData(typeof(NavCancel))]
+		[InlineData(typeof(NavEnter))]
+		[InlineData(typeof(NavKeyNorth))]
+		[InlineData(typeof(NavKeySouth))]
+		[InlineData(typeof(NavKeyEast))]
+		[InlineData(typeof(NavKeyWest))]
 		[InlineData(typeof(RectButton))]
+		[InlineData(typeof(RectButtonDial0))]
+		[InlineData(typeof(RectButtonDial1))]
+		[InlineData(typeof(RectButtonDial2))]
 		[InlineData(typeof(RectButtonDial3))]
 		[InlineData(typeof(RectButtonDial4))]
 		[InlineData(typeof(RectButtonDial5))]
@@ -219,16 +228,25 @@ namespace ipptext.Tests
 		[InlineData(typeof(RoundButtonMini))]
 		[InlineData(typeof(SystemClose))]
 		[InlineData(typeof(SystemMinimize))]
-		public void SharedPicturesLoadAgainOnceTheirFormIsDisposed(Type type)
+		public void SharedPicturesOutliveADisposedInstanceAndLoadAgainAfterTheLast(Type type)
 		{
+			Color normal = type == typeof(PingLevel) ? Ui.Gray(240) : Off;
+			Control keeper = (Control)Activator.CreateInstance(type);
 			using (Ui.Show((Control)Activator.CreateInstance(type)))
 			{
 			}
+			using (Bitmap shot = new Bitmap(8, 8))
+			{
+				keeper.DrawToBitmap(shot, new Rectangle(0, 0, 8, 8));
+				Assert.Equal(normal, Color.FromArgb(shot.GetPixel(2, 2).ToArgb()));
+			}
+			keeper.Dispose();
+
 			Control again = (Control)Activator.CreateInstance(type);
 			using (Ui.Show(again))
 			{
 				Assert.NotEqual(0, again.Width);
-				Assert.Equal(Ui.Pixel(again, 2, 2), type == typeof(PingLevel) ? Ui.Gray(240) : Off);
+				Assert.Equal(Ui.Pixel(again, 2, 2), normal);
 			}
 		}
 	}

@@ -113,6 +113,11 @@ namespace ipptext.Tests
 			Assert.Equal("OPQR" + Blank.Substring(4), Row(lcd, 2));
 
 			Assert.False(lcd.PartialClearness(0, 3, 5));
+
+			// A run from the last row stops at the screen end.
+			lcd.SetString("WXYZ", 20, 5);
+			Assert.True(lcd.PartialClearness(22, 5, 10));
+			Assert.Equal(Blank.Substring(4) + "WX  ", Row(lcd, 5));
 		}
 
 		[Fact]

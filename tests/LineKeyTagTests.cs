@@ -133,6 +133,7 @@ namespace ipptext.Tests
 
 				Ui.Answer("Cancel", "Desk");
 				items[0].PerformClick();
+				Assert.Equal("editing False; ", mLog);
 
 				Ui.Answer("No");
 				items[1].PerformClick();

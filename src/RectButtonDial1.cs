@@ -22,8 +22,7 @@ namespace ipptext
         #region UI objects
 
         /// <summary>
-        /// Static, so every RectButtonDial1 shares this pair. The draw methods index them as 0 and
-        /// 1, which must stay in step with EImageIndices.
+        /// Static, so every RectButtonDial1 shares this pair, indexed by EImageIndices.
         /// </summary>
         private static Image[] mImages = new Image[2];	// Static image assets
         private static int mInstanceCount = 0;	// live instances; the last one disposed frees mImages
@@ -126,9 +125,8 @@ namespace ipptext
         {
             // Draw the relevant image based on the current state of the control
             TextureBrush brush = null;
-            // Index 0 is IMAGE_NORMAL_INACTIVE. The brush uses the part of the image inside
-            // ClientRectangle.
-            brush = new TextureBrush(mImages[0],ClientRectangle);
+            // The brush uses the part of the image inside ClientRectangle.
+            brush = new TextureBrush(mImages[(int)EImageIndices.IMAGE_NORMAL_INACTIVE],ClientRectangle);
             eArgs.Graphics.SetClip(eArgs.ClipRectangle,CombineMode.Replace);
             // Only the invalidated rectangle is filled. The texture is anchored at the client
             // origin, so a partial repaint lines up with what is already shown.
@@ -157,8 +155,8 @@ namespace ipptext
         {
             // Draw the relevant image based on the current state of the control
             TextureBrush brush = null;
-            // Index 1 is IMAGE_DOWN_INACTIVE. The rest matches the unfocused drawing.
-            brush = new TextureBrush(mImages[1],ClientRectangle);
+            // The rest matches the unfocused drawing.
+            brush = new TextureBrush(mImages[(int)EImageIndices.IMAGE_DOWN_INACTIVE],ClientRectangle);
             eArgs.Graphics.SetClip(eArgs.ClipRectangle,CombineMode.Replace);
             eArgs.Graphics.FillRectangle(brush,eArgs.ClipRectangle);                    
             brush.Dispose();

@@ -305,7 +305,7 @@ namespace ipptext
 
 			// Burst mode uses an 8-tick cycle. Counts 0–3 toggle the lamp and counts 4–7 keep it
 			// dark. At 250 ms this gives 1 s of flashing, then 1 s dark.
-			if((mCurrentSpeed == 1)|(mCurrentSpeed == 3))
+			if((mCurrentSpeed == (int)EBlinkCategory.BLINK_30SINT)|(mCurrentSpeed == (int)EBlinkCategory.BLINK_60SINT))
 			{
 				counter = ++counter%(8);
 				if(counter < 4)	// if first 4 flash

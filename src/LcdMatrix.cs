@@ -166,7 +166,7 @@ namespace ipptext
             // The buffer is created once, sized from what InitializeComponent set, so that call
             // must come first. A later resize does not resize the buffer.
             mLcdBuffer = new Bitmap (this.DisplayRectangle.Width, this.DisplayRectangle.Height);
-            mLcdGraphics = Graphics.FromImage ((Image)mLcdBuffer);
+            mLcdGraphics = Graphics.FromImage (mLcdBuffer);
             mLcdBrush = new SolidBrush (mColorList[ (int) EColorNames.LCD_BGACTIVE ]);
 
             mRectBlank = RequestCharsetOffset (' ');
@@ -539,7 +539,6 @@ namespace ipptext
             
             int iTextPtr = 0;
             bool bUpdated = false;
-            bool bDone = false;
             int iUpdated = 0;
 
             // Writing stops at the row end and the rest of the text is dropped. Example: ix = 20
@@ -558,14 +557,14 @@ namespace ipptext
             
             if (triggerUpdate)
             {
-                if (bDone || iUpdated > 0)
+                if (iUpdated > 0)
                 {
                     Invalidate();
                     Update();
                 }
             }
 
-            if (bDone || iUpdated > 0)
+            if (iUpdated > 0)
             {
                 return true;
             }
@@ -824,7 +823,7 @@ namespace ipptext
             //============================================================================
             
             int iRow = iy;
-            int lenPreview = 0;
+            int lenRemaining = 0;
             int ixTo = ix + ilen;
             // When ilen runs past the row end, clearing continues at column 0 of the following
             // rows, up to the last row. Example: ix = 20, ilen = 30 clears columns 20..23, then a
@@ -835,7 +834,7 @@ namespace ipptext
             if (ilen > lenEol) 
             {
                 ixTo = mScreenXLimit;
-                lenPreview = ilen - lenEol;
+                lenRemaining = ilen - lenEol;
             }
             
             do
@@ -860,15 +859,15 @@ namespace ipptext
                 //============================================================================
                 
                 iRow++; // go to next row
-                if (lenPreview >= mScreenXLimit)
+                if (lenRemaining >= mScreenXLimit)
                 {
-                    lenPreview -= mScreenXLimit;
+                    lenRemaining -= mScreenXLimit;
                     ixTo = mScreenXLimit;
             	}
                 else
                 {
-                    ixTo = lenPreview;
-                    lenPreview = 0; // last row to clean
+                    ixTo = lenRemaining;
+                    lenRemaining = 0; // last row to clean
                 }
             }
             while (ixTo != 0 && iRow < mScreenYLimit);

@@ -162,7 +162,7 @@ namespace ipptext
 			// 
 			this.editName.Font = new System.Drawing.Font("Lucida Sans Unicode", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((System.Byte)(0)));
 			this.editName.Location = new System.Drawing.Point(KEYINDEX_WIDTH, 0);
-            this.editName.MaxLength = PANEL_HEIGHT;
+            this.editName.MaxLength = 24;
 			this.editName.Name = "editName";
 			this.editName.Size = new System.Drawing.Size(KEYLABEL_WIDTH, 21);
 			this.editName.TabIndex = 3;

@@ -61,7 +61,7 @@ namespace ipptext
 		#endregion
 
 		/// <summary>
-		/// Static: every instance shares these slots, and each new instance reloads them. The
+		/// Static: every instance shares these slots, and LoadBitmap fills only an empty one. The
 		/// length must match the number of EImageIndices values.
 		/// </summary>
 		private static Image[] mImages = new Image[2];

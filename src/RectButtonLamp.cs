@@ -62,7 +62,7 @@ namespace ipptext
 		#endregion
 
 		/// <summary>
-		/// Static: shared by every instance and reloaded by each constructor. It has three slots,
+		/// Static: shared by every instance; LoadBitmap fills only an empty slot. It has three slots,
 		/// one per EImageIndices value.
 		/// </summary>
 		private static Image[] mImages = new Image[3];
